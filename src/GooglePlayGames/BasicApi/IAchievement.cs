@@ -1,0 +1,7 @@
+using GooglePlayGames.BasicApi.SavedGame;
+using GooglePlayGames.OurUtils;
+using UnityEngine.SocialPlatforms;
+
+namespace GooglePlayGames.BasicApi
+{
+}

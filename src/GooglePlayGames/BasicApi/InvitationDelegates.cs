@@ -1,0 +1,9 @@
+using GooglePlayGames.BasicApi.Multiplayer;
+
+namespace GooglePlayGames.BasicApi
+{
+    /// <summary>
+    /// The handler gets the invitation plus a flag saying whether to auto-accept it.
+    /// </summary>
+    public delegate void InvitationReceivedDelegate(Invitation invitation, bool shouldAutoAccept);
+}

@@ -24,7 +24,7 @@ public class GameUI : GameMenu {
 	}
 	
 	private void OnStateChanged (GameState.States state) {
-		if (state != GameState.States.Waiting && state != GameState.States.Tutorial) { 
+		if (state != GameState.States.Ready && state != GameState.States.Tutorial) { 
 			if (!gameObject.activeSelf || canvasGroup.alpha < 0.9f) {
 				Show ();
 				return;
@@ -33,7 +33,7 @@ public class GameUI : GameMenu {
 
 		if (state == GameState.States.Running) {
 			ShowPauseButton ();
-		} else if (state == GameState.States.Waiting) {
+		} else if (state == GameState.States.Ready) {
 			Hide ();
 		} else if (state == GameState.States.Paused || state == GameState.States.Ended) {
 			HidePauseButton ();

@@ -132,7 +132,7 @@ public class MissilesManager : MonoBehaviour
 	public void SetRandomTarget ()
 	{
 		SpawnUtils.RandomizePosition (dummyTarget.transform, gameController.player.transform.position, spawnDistance,
-			new FloatRange (spawnAngle.min * Mathf.Deg2Rad, spawnAngle.max * Mathf.Deg2Rad));
+			spawnAngle);
 		foreach (Missile missile in missiles) {
 			missile.target = dummyTarget.transform;
 		}

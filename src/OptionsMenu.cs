@@ -120,13 +120,15 @@ public class OptionsMenu : GameMenu {
 			return;
 		}
 
-		// Standard goes to Buttons, Buttons to Touch, and every other value to Joystick.
+		// Standard goes to Buttons, Buttons to Touch, Touch to Joystick, and Joystick back to Standard.
 		if (Settings.instance.InputType == Settings.InputTypes.Standard) {
 			Settings.instance.InputType = Settings.InputTypes.Buttons;
 		} else if (Settings.instance.InputType == Settings.InputTypes.Buttons) {
 			Settings.instance.InputType = Settings.InputTypes.Touch;
-		} else {
+		} else if (Settings.instance.InputType == Settings.InputTypes.Touch) {
 			Settings.instance.InputType = Settings.InputTypes.Joystick;
+		} else {
+			Settings.instance.InputType = Settings.InputTypes.Standard;
 		}
 
 		// StateId is the enum's integer value, so the button's states must follow the enum order.

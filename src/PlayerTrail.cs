@@ -75,9 +75,9 @@ public class PlayerTrail : MonoBehaviour
         trailLeft.transform.localPosition = new Vector3(trailLeft.transform.localPosition.x,
             leftBaseY*GetPositionAdjustment(abstilt, flip),
             trailLeft.transform.localPosition.z);
-        trailRight.transform.localPosition = new Vector3(trailLeft.transform.localPosition.x,
+        trailRight.transform.localPosition = new Vector3(trailRight.transform.localPosition.x,
             rightBaseY * GetPositionAdjustment(abstilt, !flip),
-            trailLeft.transform.localPosition.z);
+            trailRight.transform.localPosition.z);
     }
 
     /// <summary>

@@ -264,7 +264,7 @@ public static class Scene
 		Click ("options", main.transform, main.OnOptions);
 
 		SplashScreen splash = Menu<SplashScreen> ("Splash", ui);
-		Label ("title", splash.transform, "Sky Dodge");
+		Label ("title", splash.transform, "Plane among missiles");
 		Menus = new GameMenu[] { loginPopUp, pointsPopUp, tutorial, options, pause, end, gameUI, main, splash };
 
 		// The shop planes: id is the index; the first one is free.

@@ -119,11 +119,13 @@ public static class Scene
 
 		// Pools and their prefabs.
 		GameObject missile = Prefab ("missile", "Missile", 1);
-		missile.AddComponent<Missile> ().missileName = "missile";
+		Missile slow = missile.AddComponent<Missile> ();
+		slow.missileName = "missile";
+		slow.speed = 14;
 		GameObject fastMissile = Prefab ("fast missile", "Missile", 1);
 		Missile fast = fastMissile.AddComponent<Missile> ();
 		fast.missileName = "fast missile";
-		fast.speed = 26;
+		fast.speed = 18;
 		ObjectPool missilePool = Pool (missile), fastMissilePool = Pool (fastMissile);
 		GameObject star = Prefab ("star", "Star", 2);
 		star.AddComponent<Rotate> ().rotationSpeed = 90;
@@ -204,10 +206,12 @@ public static class Scene
 		Tutorial tutorial = Menu<Tutorial> ("Tutorial", ui);
 		tutorial.contentMask = Ui ("mask", tutorial.transform, 360, 640, 600, 800);
 		tutorial.content = Ui ("boards", tutorial.contentMask);
+		tutorial.content.localPosition = Vector3.zero;
 		string[] boards = { "Steer the plane away from the missiles.", "Missiles that meet destroy each other.", "Collect stars for points and shields for one free hit." };
 		tutorial.tutorialBoards = new GameObject[boards.Length];
 		for (int i = 0; i < boards.Length; i++) {
 			tutorial.tutorialBoards [i] = Label ("board " + (i + 1), tutorial.content, boards [i]).gameObject;
+			tutorial.tutorialBoards [i].transform.localPosition = new Vector3 (i * 600, 0, 0);
 		}
 		tutorial.numberText = Label ("page", tutorial.transform);
 		tutorial.previousButton = Click ("previous", tutorial.transform, tutorial.OnPrevious).gameObject;

@@ -95,7 +95,8 @@ public class Session
 	/// <summary>Texts, toggles and buttons that show, in the order the scene holds them.</summary>
 	static void Describe (Transform parent, string indent, StringBuilder screen)
 	{
-		foreach (Transform child in Children (parent).Where (c => c.gameObject.activeSelf)) {
+		// What lies off the screen's width, as tutorial boards slid aside, does not show.
+		foreach (Transform child in Children (parent).Where (c => c.gameObject.activeSelf && c.position.x >= 0 && c.position.x <= 720)) {
 			GameObject shown = child.gameObject;
 			List<string> parts = new List<string> ();
 			Text text = shown.GetComponent<Text> ();
@@ -110,7 +111,7 @@ public class Session
 			}
 			if (shown.GetComponent<PlaneChooser> () != null) {
 				PlaneChooser chooser = shown.GetComponent<PlaneChooser> ();
-				parts.Add ("plane " + (chooser.CurrentPlaneId + 1) + ": " + chooser.CurrentPlane.name);
+				parts.Add ("plane " + (chooser.CurrentPlaneId + 1) + ": " + chooser.CurrentPlane.name + (chooser.CurrentPlane.GetComponent<PlaneShopItem> ().available ? "" : " (locked)"));
 			}
 			if (parts.Count > 0) {
 				screen.AppendLine (indent + string.Join ("  ", parts));

@@ -46,9 +46,9 @@ public class Planes : MonoBehaviour
 		}
 
 		// The price is checked before PlayerProfile deducts it, so the profile's own check should
-		// always pass.
-		PlayerProfile.instance.BuyPlane (planeId, plane.price);
+		// always pass. The plane is unlocked first, as the profile saves it on another thread.
 		plane.available = true;
+		PlayerProfile.instance.BuyPlane (planeId, plane.price);
 		plane.Refresh ();
 
 		return true;

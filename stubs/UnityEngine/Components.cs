@@ -96,7 +96,6 @@ namespace UnityEngine
 		internal static void Reload () { values = null; }
 
 		public static bool HasKey (string key) { lock (Values) return Values.ContainsKey (key); }
-		public static void DeleteKey (string key) { lock (Values) Values.Remove (key); }
 		public static string GetString (string key, string defaultValue = "") { lock (Values) return Values.TryGetValue (key, out string v) ? v : defaultValue; }
 		public static void SetString (string key, string value) { lock (Values) Values [key] = value; }
 		public static int GetInt (string key, int defaultValue = 0) { return int.TryParse (GetString (key, null), out int v) ? v : defaultValue; }
@@ -137,13 +136,6 @@ namespace UnityEngine
 			Vector3 p = transform.position;
 			return new Vector3 (p.x + (point.x / Screen.width - 0.5f) * 2 * orthographicSize * aspect,
 				p.y + (point.y / Screen.height - 0.5f) * 2 * orthographicSize, p.z + point.z);
-		}
-
-		public Vector3 WorldToScreenPoint (Vector3 point)
-		{
-			Vector3 p = transform.position;
-			return new Vector3 (((point.x - p.x) / (2 * orthographicSize * aspect) + 0.5f) * Screen.width,
-				((point.y - p.y) / (2 * orthographicSize) + 0.5f) * Screen.height, point.z - p.z);
 		}
 	}
 
@@ -199,7 +191,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop, mute;
-		public float volume = 1;
 		public bool isPlaying;
 
 		public void Play ()

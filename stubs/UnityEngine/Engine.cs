@@ -375,11 +375,6 @@ namespace UnityEngine
 			invocations.RemoveAll (i => i.target == target && (method == null || i.method == method));
 		}
 
-		internal static bool IsInvoking (MonoBehaviour target, string method)
-		{
-			return invocations.Any (i => i.target == target && i.method == method);
-		}
-
 		/// <summary>Runs the routine up to its first yield at once, as the engine does.</summary>
 		internal static Coroutine StartCoroutine (MonoBehaviour owner, IEnumerator routine, string name)
 		{

@@ -9,9 +9,7 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2 (float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero { get { return new Vector2 (0, 0); } }
-		public static Vector2 one { get { return new Vector2 (1, 1); } }
 		public static Vector2 up { get { return new Vector2 (0, 1); } }
-		public static Vector2 right { get { return new Vector2 (1, 0); } }
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y); } }
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public static float Distance (Vector2 a, Vector2 b) { return (a - b).magnitude; }
@@ -33,27 +31,16 @@ namespace UnityEngine
 		public Vector3 (float x, float y) : this (x, y, 0) { }
 		public static Vector3 zero { get { return new Vector3 (0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3 (1, 1, 1); } }
-		public static Vector3 up { get { return new Vector3 (0, 1, 0); } }
-		public static Vector3 right { get { return new Vector3 (1, 0, 0); } }
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y + z * z); } }
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public static float Distance (Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 Lerp (Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01 (t); }
-		public static Vector3 MoveTowards (Vector3 current, Vector3 target, float maxDelta)
-		{
-			Vector3 d = target - current;
-			float m = d.magnitude;
-			return m <= maxDelta || m == 0 ? target : current + d / m * maxDelta;
-		}
 		public static Vector3 operator + (Vector3 a, Vector3 b) { return new Vector3 (a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator - (Vector3 a, Vector3 b) { return new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator - (Vector3 a) { return new Vector3 (-a.x, -a.y, -a.z); }
 		public static Vector3 operator * (Vector3 a, float d) { return new Vector3 (a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator * (float d, Vector3 a) { return a * d; }
 		public static Vector3 operator / (Vector3 a, float d) { return new Vector3 (a.x / d, a.y / d, a.z / d); }
-		public static bool operator == (Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
-		public static bool operator != (Vector3 a, Vector3 b) { return !(a == b); }
-		public override bool Equals (object o) { return o is Vector3 && this == (Vector3)o; }
 		public override string ToString () { return string.Format ("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
@@ -61,7 +48,6 @@ namespace UnityEngine
 	public struct Quaternion
 	{
 		public Vector3 eulerAngles;
-		public static Quaternion identity { get { return new Quaternion (); } }
 		public static Quaternion Euler (Vector3 euler) { return new Quaternion { eulerAngles = euler }; }
 		public static Quaternion Euler (float x, float y, float z) { return Euler (new Vector3 (x, y, z)); }
 	}
@@ -78,7 +64,6 @@ namespace UnityEngine
 		public float x, y, width, height;
 		public Rect (float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 		public Vector2 position { get { return new Vector2 (x, y); } set { x = value.x; y = value.y; } }
-		public Vector2 center { get { return new Vector2 (x + width / 2, y + height / 2); } }
 		public bool Contains (Vector2 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
 		public bool Contains (Vector3 p) { return Contains ((Vector2)p); }
 	}
@@ -106,17 +91,11 @@ namespace UnityEngine
 		public static float Cos (float f) { return (float)Math.Cos (f); }
 		public static float Atan2 (float y, float x) { return (float)Math.Atan2 (y, x); }
 		public static float Sqrt (float f) { return (float)Math.Sqrt (f); }
-		public static float Sign (float f) { return f >= 0 ? 1 : -1; }
-		public static float Lerp (float a, float b, float t) { return a + (b - a) * Clamp01 (t); }
 		public static float Repeat (float t, float length) { return Clamp (t - Floor (t / length) * length, 0, length); }
 		public static float DeltaAngle (float current, float target)
 		{
 			float d = Repeat (target - current, 360);
 			return d > 180 ? d - 360 : d;
-		}
-		public static float MoveTowards (float current, float target, float maxDelta)
-		{
-			return Abs (target - current) <= maxDelta ? target : current + Sign (target - current) * maxDelta;
 		}
 	}
 

@@ -91,7 +91,6 @@ namespace UnityEngine
 		public void Invoke (string methodName, float time) { Engine.AddInvoke (this, methodName, time); }
 		public void CancelInvoke () { Engine.CancelInvoke (this, null); }
 		public void CancelInvoke (string methodName) { Engine.CancelInvoke (this, methodName); }
-		public bool IsInvoking (string methodName) { return Engine.IsInvoking (this, methodName); }
 
 		public Coroutine StartCoroutine (string methodName)
 		{
@@ -101,7 +100,6 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine (IEnumerator routine) { return Engine.StartCoroutine (this, routine, null); }
 		public void StopCoroutine (string methodName) { Engine.StopCoroutines (this, methodName); }
-		public void StopAllCoroutines () { Engine.StopCoroutines (this, null); }
 	}
 
 	public class Transform : Component

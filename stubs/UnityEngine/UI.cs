@@ -10,7 +10,6 @@ namespace UnityEngine.Events
 	{
 		private readonly List<UnityAction> listeners = new List<UnityAction> ();
 		public void AddListener (UnityAction action) { listeners.Add (action); }
-		public void RemoveListener (UnityAction action) { listeners.Remove (action); }
 		public void Invoke () { foreach (UnityAction action in listeners.ToArray ()) action (); }
 	}
 }

@@ -167,6 +167,7 @@ public static class Scene
 
 		StarsManager stars = Add<StarsManager> ("Stars", managers.transform);
 		stars.starsPool = Pool (star);
+		stars.distanceRange = new FloatRange (15, 35);
 		PowerUpManager powerUps = Add<PowerUpManager> ("Power-ups", managers.transform);
 		powerUps.firstSpawnDelay = 5;
 		powerUps.distanceRange = new FloatRange (40, 60);

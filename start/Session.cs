@@ -45,6 +45,11 @@ public class Session
 			button.onClick.Invoke ();
 			Engine.Step ();
 		} else if ((command == "touch" || command == "drag") && point) {
+			// A touch is a new press: one held before is lifted for a frame first.
+			if (command == "touch" && Input.GetMouseButton (0)) {
+				Engine.SetMouse (pointer, false);
+				Engine.Step ();
+			}
 			pointer = new Vector2 (x, y);
 			Engine.SetMouse (pointer, true);
 			Engine.Step ();
@@ -73,6 +78,14 @@ public class Session
 		screen.AppendFormat ("missiles {0}  stars {1}  power-ups {2}  indicators {3}  clouds {4}\n",
 			Count ("missile") + Count ("fast missile"), Count ("star"), Count ("shield"),
 			Count ("star indicator") + Count ("power-up indicator") + Count ("missile indicator"), Count ("cloud") + Count ("big cloud"));
+		foreach (string kind in new[] { "star", "missile" }) {
+			GameObject nearest = Engine.FindAll<GameObject> (false).Where (o => o.name.EndsWith (kind) && o.transform.parent != null)
+				.OrderBy (o => Vector3.Distance (o.transform.position, plane.transform.position)).FirstOrDefault ();
+			if (nearest != null) {
+				Vector3 point = CameraController.instance.Camera.WorldToScreenPoint (nearest.transform.position);
+				screen.AppendFormat (CultureInfo.InvariantCulture, "nearest {0} on the screen at ({1:F0}, {2:F0})\n", kind, point.x, point.y);
+			}
+		}
 		AudioSource engine = Engine.FindAll<AudioSource> (false).FirstOrDefault (a => a.isPlaying && a.loop);
 		if (engine != null) {
 			screen.AppendLine ("sound playing: " + engine.clip.name);

@@ -137,6 +137,13 @@ namespace UnityEngine
 			return new Vector3 (p.x + (point.x / Screen.width - 0.5f) * 2 * orthographicSize * aspect,
 				p.y + (point.y / Screen.height - 0.5f) * 2 * orthographicSize, p.z + point.z);
 		}
+
+		public Vector3 WorldToScreenPoint (Vector3 point)
+		{
+			Vector3 p = transform.position;
+			return new Vector3 (((point.x - p.x) / (2 * orthographicSize * aspect) + 0.5f) * Screen.width,
+				((point.y - p.y) / (2 * orthographicSize) + 0.5f) * Screen.height, point.z - p.z);
+		}
 	}
 
 	public class Canvas : Behaviour

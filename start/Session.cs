@@ -38,7 +38,7 @@ public class Session
 			Engine.Run (seconds);
 		} else if (command == "click") {
 			Button button = Scene.Menus.Where (m => m.gameObject.activeInHierarchy)
-				.SelectMany (m => m.GetComponentsInChildren<Button> ()).FirstOrDefault (b => b.name == argument);
+				.SelectMany (m => m.GetComponentsInChildren<Button> ()).FirstOrDefault (b => b.name == argument && b.gameObject.activeInHierarchy);
 			if (button == null) {
 				return "no button '" + argument + "' shows\n" + Screen ();
 			}

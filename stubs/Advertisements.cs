@@ -4,24 +4,22 @@ namespace UnityEngine.Advertisements
 {
     public static class Advertisement
     {
-        public static string GameId { get; private set; }
-        public static int ShowCount { get; private set; }
+        private static string gameId;
 
         public static void Initialize(string id)
         {
-            GameId = id;
+            gameId = id;
         }
 
         public static bool IsReady()
         {
-            return GameId != null;
+            return gameId != null;
         }
 
         public static void Show()
         {
             if (!IsReady())
                 return;
-            ShowCount++;
             Engine.Report("ad shown");
         }
     }

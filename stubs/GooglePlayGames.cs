@@ -28,7 +28,7 @@ namespace GooglePlayGames
             player = string.IsNullOrEmpty(account) ? null : account;
             if (player == null)
             {
-                OurUtils.Logger.d("Sign-in failed: no account on this device");
+                Debug.Log("Sign-in failed: no account on this device");
             }
             callback?.Invoke(player != null);
         }
@@ -91,7 +91,7 @@ namespace GooglePlayGames
         {
             if (player == null)
             {
-                OurUtils.Logger.d("ShowLeaderboardUI needs a signed-in player");
+                Debug.Log("ShowLeaderboardUI needs a signed-in player");
                 return;
             }
             string score = bestScores.TryGetValue(board, out long best) ? best.ToString() : "none";
@@ -102,13 +102,8 @@ namespace GooglePlayGames
 
 namespace GooglePlayGames.OurUtils
 {
-    public static class Logger
-    {
-        public static void d(string message)
-        {
-            Debug.Log("[Play Games Plugin] " + message);
-        }
-    }
+    /// <summary>Marks the namespace that src/ names; nothing in it is called.</summary>
+    public static class NamespaceMarker { }
 }
 
 namespace GooglePlayGames.Native.PInvoke
@@ -140,7 +135,8 @@ namespace GooglePlayGames.BasicApi.Events
 
 namespace GooglePlayGames.BasicApi.SavedGame
 {
-    public interface ISavedGameMetadata { }
+    /// <summary>Marks the namespace that src/ names; nothing in it is called.</summary>
+    public static class NamespaceMarker { }
 }
 
 namespace Com.Google.Android.Gms.Common.Api

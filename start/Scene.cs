@@ -226,7 +226,7 @@ public static class Scene
 		options.inputButton.states = Array.ConvertAll (Enum.GetNames (typeof(Settings.InputTypes)), n => Make (n, input.transform));
 		options.loginGroup = Make ("login group", options.transform);
 		options.loginButton = Toggle (Click ("login", options.loginGroup.transform, options.OnLogin));
-		options.loginText = Label ("login text", options.loginButton.transform);
+		options.loginText = Label ("login text", options.loginGroup.transform);
 		Click ("tutorial", options.transform, options.OnTutorial);
 		Click ("close", options.transform, options.OnClose);
 

@@ -244,10 +244,27 @@ public class MenuTests
 			play.StartGame ();
 			PlayUntilHit (play);
 			int score = GameState.instance.Score;
+			Assert.Contains ("> achievement " + GPGConstants.achievement_hobbyist + ": 1 steps", play.Log);
 			play.Do ("click home", "wait 0.5", "click leaderboard");
 			Assert.Contains ("> leaderboard " + GPGConstants.leaderboard_best_scores + ": pilot " + score, play.Screen);
 			Assert.Empty (Engine.Errors);
 		});
+	}
+
+	[Fact]
+	public void ScoreUnsentWhileSignedOutGoesAtTheNextLogin ()
+	{
+		Play play = new Play ();
+		play.StartGame ();
+		PlayUntilHit (play);
+		int score = GameState.instance.Score;
+		play.Do ("click home", "wait 0.5", "click options", "wait 0.5");
+		Assert.Contains ("login text: Log in", play.Screen);
+		WithAccount ("pilot", () => {
+			play.Do ("click login", "click close", "wait 0.5", "click leaderboard");
+			Assert.Contains ("> leaderboard " + GPGConstants.leaderboard_best_scores + ": pilot " + score, play.Screen);
+		});
+		Assert.Empty (Engine.Errors);
 	}
 
 	[Fact]

@@ -11,6 +11,8 @@ public class Play
 	public readonly string Folder;
 	public Session Session;
 	public string Screen;
+	/// <summary>Every screen printed so far.</summary>
+	public string Log = "";
 
 	public Play (string folder = null, int seed = 1)
 	{
@@ -26,6 +28,7 @@ public class Play
 	{
 		foreach (string line in lines) {
 			Screen = Session.Do (line);
+			Log += Screen;
 		}
 		return Screen;
 	}

@@ -194,7 +194,11 @@ public class MenuTests
 			Assert.Equal (GameState.States.Running, GameState.instance.State);
 			Assert.Equal (0, GameState.instance.CurrentTime);
 		}
-		play.Do ("click pause", "wait 0.5", "click home");
+		// The back key pauses a running game, and the options open over the pause menu.
+		play.Do ("back", "wait 0.5", "click options", "wait 0.5");
+		Assert.Contains ("[Options]", play.Screen);
+		Assert.Contains ("[Pause]", play.Do ("back", "wait 0.5", "click home"));
+		Assert.DoesNotContain ("[Options]", play.Screen);
 		Assert.Contains ("> ad shown", play.Screen);
 		play.Do ("wait 0.5");
 		Assert.Equal (GameState.States.Ready, GameState.instance.State);

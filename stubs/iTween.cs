@@ -2,15 +2,11 @@
 // GameObject: it advances in Update, applies its last value exactly, sends oncomplete and removes itself.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
     public enum EaseType { linear, easeOutSine, easeOutCirc }
-
-    // Live tweens, so Stop finds an object's tweens without a component search.
-    private static readonly List<iTween> running = new List<iTween>();
 
     private bool scale, started, stopped, ignoreTimeScale;
     private Vector3 from, to; // ValueTo keeps its value in x
@@ -45,7 +41,7 @@ public class iTween : MonoBehaviour
 
     public static void Stop(GameObject target)
     {
-        foreach (iTween tween in running.ToArray())
+        foreach (iTween tween in target.GetComponentsInChildren<iTween>())
             if (tween.gameObject == target)
                 tween.End();
     }
@@ -58,7 +54,6 @@ public class iTween : MonoBehaviour
         tween.onComplete = args["oncomplete"] as string;
         tween.easeType = args["easetype"] is EaseType ease ? ease : EaseType.linear;
         tween.ignoreTimeScale = args["ignoretimescale"] is bool ignore && ignore;
-        running.Add(tween);
         return tween;
     }
 
@@ -84,7 +79,6 @@ public class iTween : MonoBehaviour
         if (t < 1f)
             return;
         stopped = true;
-        running.Remove(this);
         if (onComplete != null)
             gameObject.SendMessage(onComplete);
         Destroy(this);
@@ -111,12 +105,6 @@ public class iTween : MonoBehaviour
     private void End()
     {
         stopped = true;
-        running.Remove(this);
         Destroy(this);
-    }
-
-    void OnDestroy()
-    {
-        running.Remove(this);
     }
 }

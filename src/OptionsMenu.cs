@@ -71,6 +71,7 @@ public class OptionsMenu : GameMenu {
 	}
 	
 	protected override void OnHidden() {
+		ScreenManager.instance.RemoveBackDelegate(OnBack);
 		gameObject.SetActive(false);
 	}
 

@@ -71,6 +71,7 @@ public class Player : MonoBehaviour
 				missile.Remove ();
 			} else {
 				active = false;
+				trail.Stop ();
 				GameController.instance.GameOver (missile);
 			}
 		}
@@ -79,6 +80,7 @@ public class Player : MonoBehaviour
 	public void Reset ()
 	{
 		active = true;
+		trail.Play ();
 		shield.SetActive (false);
 		normalizedTurn = 0;
 		steerToTarget = false;

@@ -7,6 +7,8 @@ using UnityEngine.UI;
 public static class Scene
 {
 	public const float CameraSize = 40;
+	/// <summary>World units below the camera's top edge where touches don't steer; the joystick takes that band.</summary>
+	public const float TouchDeadSpotHeight = 10;
 
 	/// <summary>The canvas's UI objects, top first: clicks and the printed screen go through them in this order.</summary>
 	public static GameMenu[] Menus;
@@ -192,7 +194,8 @@ public static class Scene
 		canvas.worldCamera = hudCamera;
 		Transform ui = canvas.transform;
 
-		CNJoystick joystick = Ui ("Joystick", ui).gameObject.AddComponent<CNJoystick> ();
+		float band = Screen.height * TouchDeadSpotHeight / (2 * CameraSize);
+		CNJoystick joystick = Ui ("Joystick", ui, Screen.width / 2, Screen.height - band / 2, Screen.width, band).gameObject.AddComponent<CNJoystick> ();
 		ButtonsInput buttons = Ui ("Turn buttons", ui).gameObject.AddComponent<ButtonsInput> ();
 		buttons.leftButton = Ui ("left", buttons.transform, 120, 150, 200, 200);
 		buttons.rightButton = Ui ("right", buttons.transform, 600, 150, 200, 200);
@@ -300,6 +303,7 @@ public static class Scene
 			trail.adjustment4Up = trail.adjustment4Down = -1.2f;
 			PlayerInput playerInput = plane.AddComponent<PlayerInput> ();
 			playerInput.gameCamera = gameCamera;
+			playerInput.touchDeadSpotHeight = TouchDeadSpotHeight;
 			playerInput.joystick = joystick;
 			playerInput.buttonsInput = buttons;
 			PlaneShopItem item = plane.AddComponent<PlaneShopItem> ();

@@ -37,10 +37,12 @@ public class Session
 		} else if (command == "wait" && float.TryParse (argument, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) {
 			Engine.Run (seconds);
 		} else if (command == "click") {
-			Button button = Scene.Menus.Where (m => m.gameObject.activeInHierarchy)
-				.SelectMany (m => m.GetComponentsInChildren<Button> ()).FirstOrDefault (b => b.name == argument && b.gameObject.activeInHierarchy);
+			// A menu covers those beneath it: only the topmost one that shows takes clicks.
+			GameMenu top = Scene.Menus.FirstOrDefault (m => m.gameObject.activeInHierarchy);
+			Button button = top == null ? null
+				: top.GetComponentsInChildren<Button> ().FirstOrDefault (b => b.name == argument && b.gameObject.activeInHierarchy);
 			if (button == null) {
-				return "no button '" + argument + "' shows\n" + Screen ();
+				return "no button '" + argument + "' shows" + (top == null ? "" : " in [" + top.name + "], the topmost menu") + "\n" + Screen ();
 			}
 			button.onClick.Invoke ();
 			Engine.Step ();
@@ -72,15 +74,14 @@ public class Session
 		Player plane = GameController.instance.player;
 		screen.AppendFormat (CultureInfo.InvariantCulture, "t={0:F1}s  state {1}  time {2}s  stars {3}  score {4}\n",
 			Time.time, state.State, state.CurrentTime, state.StarsCollected, state.Score);
-		screen.AppendFormat (CultureInfo.InvariantCulture, "plane {0} at ({1:F0}, {2:F0}) heading {3:F0}°{4}{5}\n",
+		screen.AppendFormat (CultureInfo.InvariantCulture, "plane {0} at ({1:F0}, {2:F0}) heading {3:F0}°{4}{5}{6}\n",
 			plane.name, plane.transform.position.x, plane.transform.position.y, Mathf.Repeat (plane.transform.eulerAngles.z + 90, 360),
-			plane.shield.activeSelf ? "  shield" : "", plane.Active ? "" : "  hit");
+			plane.shield.activeSelf ? "  shield" : "", plane.Active ? "" : "  hit", plane.GetComponent<PlayerTrail> ().trailLeft.isPlaying ? "" : "  no trail");
 		screen.AppendFormat ("missiles {0}  stars {1}  power-ups {2}  indicators {3}  clouds {4}\n",
 			Count ("missile") + Count ("fast missile"), Count ("star"), Count ("shield"),
 			Count ("star indicator") + Count ("power-up indicator") + Count ("missile indicator"), Count ("cloud") + Count ("big cloud"));
-		foreach (string kind in new[] { "star", "missile" }) {
-			GameObject nearest = Engine.FindAll<GameObject> (false).Where (o => o.name.EndsWith (kind) && o.transform.parent != null)
-				.OrderBy (o => Vector3.Distance (o.transform.position, plane.transform.position)).FirstOrDefault ();
+		foreach ((string kind, string[] pools) in new[] { ("star", new[] { "star" }), ("missile", new[] { "missile", "fast missile" }), ("power-up", new[] { "shield" }) }) {
+			GameObject nearest = Pooled (pools).OrderBy (o => Vector3.Distance (o.transform.position, plane.transform.position)).FirstOrDefault ();
 			if (nearest != null) {
 				Vector3 point = CameraController.instance.Camera.WorldToScreenPoint (nearest.transform.position);
 				screen.AppendFormat (CultureInfo.InvariantCulture, "nearest {0} on the screen at ({1:F0}, {2:F0})\n", kind, point.x, point.y);
@@ -102,14 +103,20 @@ public class Session
 
 	static int Count (string pool)
 	{
-		return Engine.FindAll<GameObject> (false).Count (o => o.name == pool && o.transform.parent != null);
+		return Pooled (pool).Count ();
+	}
+
+	/// <summary>The shown objects that the named pools handed out.</summary>
+	static IEnumerable<GameObject> Pooled (params string[] pools)
+	{
+		return Engine.FindAll<GameObject> (false).Where (o => pools.Contains (o.name) && o.transform.parent != null
+			&& o.transform.parent.GetComponent<ObjectPool> () != null);
 	}
 
 	/// <summary>Texts, toggles and buttons that show, in the order the scene holds them.</summary>
 	static void Describe (Transform parent, string indent, StringBuilder screen)
 	{
-		// What lies off the screen's width, as tutorial boards slid aside, does not show.
-		foreach (Transform child in Children (parent).Where (c => c.gameObject.activeSelf && c.position.x >= 0 && c.position.x <= 720)) {
+		foreach (Transform child in Children (parent).Where (c => c.gameObject.activeSelf)) {
 			GameObject shown = child.gameObject;
 			List<string> parts = new List<string> ();
 			Text text = shown.GetComponent<Text> ();
@@ -126,7 +133,8 @@ public class Session
 				PlaneChooser chooser = shown.GetComponent<PlaneChooser> ();
 				parts.Add ("plane " + (chooser.CurrentPlaneId + 1) + ": " + chooser.CurrentPlane.name + (chooser.CurrentPlane.GetComponent<PlaneShopItem> ().available ? "" : " (locked)"));
 			}
-			if (parts.Count > 0) {
+			// What lies off the screen's width, as tutorial boards slid aside, does not show.
+			if (parts.Count > 0 && child.position.x >= 0 && child.position.x <= UnityEngine.Screen.width) {
 				screen.AppendLine (indent + string.Join ("  ", parts));
 			}
 			if (toggle == null && state == null) {

@@ -1,5 +1,5 @@
-// Stands in for CN Controls (the on-screen joystick plug-in): a joystick that, while enabled and
-// pressed, reports the drag from where the press began.
+// Stands in for CN Controls (the on-screen joystick plug-in): a joystick that, while enabled, reports the
+// drag of a press that began inside its own RectTransform, from where the press began.
 using UnityEngine;
 
 public class CNAbstractController : MonoBehaviour
@@ -53,6 +53,8 @@ public class CNJoystick : CNAbstractController
         }
         if (!pressed)
         {
+            if (!Input.GetMouseButtonDown(0) || !RectTransformUtility.RectangleContainsScreenPoint((RectTransform)transform, Input.mousePosition, null))
+                return;
             pressed = true;
             pressStart = Input.mousePosition;
         }

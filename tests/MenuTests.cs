@@ -86,6 +86,16 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheChooserAnswersAgainAfterAGame ()
+	{
+		Play play = new Play ();
+		play.StartGame ();
+		play.Do ("wait 2", "click pause", "click home", "wait 1", "click next", "wait 0.3");
+		Assert.Contains ("plane 2: Jet", Section (play.Screen, "Main menu"));
+		Assert.Empty (Engine.Errors);
+	}
+
+	[Fact]
 	public void SwipeOverTheChooserChangesPlane ()
 	{
 		Play play = new Play ();
@@ -106,9 +116,10 @@ public class MenuTests
 		Play play = new Play ();
 		play.Do ("wait 3", "click next", "wait 0.3", "click buy", "wait 0.5");
 		Assert.Contains ("[Not enough points]", play.Screen);
+		Assert.StartsWith ("no button 'previous' shows", play.Do ("click previous"));
 		play.Do ("click ok", "wait 0.5");
 		Assert.DoesNotContain ("[Not enough points]", play.Screen);
-		Assert.Contains ("(buy)", Section (play.Screen, "Main menu"));
+		Assert.Contains ("plane 2: Jet (locked)", Section (play.Screen, "Main menu"));
 		Assert.False (PlayerProfile.instance.planes.planes [1].available);
 		Assert.Empty (Engine.Errors);
 	}
@@ -126,11 +137,16 @@ public class MenuTests
 		Assert.Contains ("(play)", menu);
 		Assert.DoesNotContain ("(buy)", menu);
 
+		// The chosen plane is the one that flies, and a new start chooses it again.
+		Saving (play, () => play.StartGame ());
+		Assert.Contains ("plane Jet at", play.Screen);
 		play = play.Restart ();
-		menu = Section (play.Do ("wait 3", "click next", "wait 0.3"), "Main menu");
+		menu = Section (play.Do ("wait 3"), "Main menu");
 		Assert.Contains ("points: 100", menu);
 		Assert.Contains ("plane 2: Jet", menu);
 		Assert.Contains ("(play)", menu);
+		Assert.Contains ("plane Jet at", play.Do ("click play", "wait 1"));
+		Assert.Equal (GameState.States.Running, GameState.instance.State);
 		Assert.Empty (Engine.Errors);
 	}
 
@@ -142,8 +158,11 @@ public class MenuTests
 		Assert.Equal (GameState.States.Tutorial, GameState.instance.State);
 		Assert.Contains ("page: 1/3", tutorial);
 		Assert.DoesNotContain ("(previous)", tutorial);
-		tutorial = Section (play.Do ("click next"), "Tutorial");
+		Assert.Contains ("board 1: Steer", tutorial);
+		tutorial = Section (play.Do ("click next", "wait 0.5"), "Tutorial");
 		Assert.Contains ("page: 2/3", tutorial);
+		Assert.Contains ("board 2: Missiles that meet", tutorial);
+		Assert.DoesNotContain ("board 1", tutorial);
 		Assert.Contains ("(previous)", tutorial);
 		tutorial = Section (play.Do ("click next"), "Tutorial");
 		Assert.Contains ("page: 3/3", tutorial);
@@ -237,6 +256,7 @@ public class MenuTests
 		Assert.Equal (GameState.States.Running, GameState.instance.State);
 		Assert.Equal (0, GameState.instance.CurrentTime);
 		Assert.True (GameController.instance.player.Active);
+		Assert.DoesNotContain ("no trail", play.Screen);
 		Assert.Empty (Engine.Errors);
 	}
 
@@ -249,7 +269,7 @@ public class MenuTests
 			PlayUntilHit (play);
 			int score = GameState.instance.Score;
 			Assert.Contains ("> achievement " + GPGConstants.achievement_hobbyist + ": 1 steps", play.Log);
-			play.Do ("click home", "wait 0.5", "click leaderboard");
+			play.Do ("click home", "wait 1", "click leaderboard");
 			Assert.Contains ("> leaderboard " + GPGConstants.leaderboard_best_scores + ": pilot " + score, play.Screen);
 			Assert.Empty (Engine.Errors);
 		});
@@ -262,7 +282,7 @@ public class MenuTests
 		play.StartGame ();
 		PlayUntilHit (play);
 		int score = GameState.instance.Score;
-		play.Do ("click home", "wait 0.5", "click options", "wait 0.5");
+		play.Do ("click home", "wait 1", "click options", "wait 0.5");
 		Assert.Contains ("login text: Log in", play.Screen);
 		WithAccount ("pilot", () => {
 			play.Do ("click login", "click close", "wait 0.5", "click leaderboard");
@@ -332,6 +352,12 @@ public class MenuTests
 		play.Do ("click options", "wait 0.5", "back", "wait 0.5");
 		Assert.DoesNotContain ("[Options]", play.Screen);
 		Assert.Contains ("[Main menu]", play.Screen);
+		// Options cover the main menu; closed by its button, it leaves the back key to the game.
+		Assert.StartsWith ("no button 'play' shows in [Options]", play.Do ("click options", "wait 0.5", "click play"));
+		Assert.Equal (GameState.States.Ready, GameState.instance.State);
+		play.Do ("click close", "wait 0.5", "click play", "back", "wait 0.5");
+		Assert.Contains ("[Tutorial]", play.Screen);
+		Assert.Equal (GameState.States.Tutorial, GameState.instance.State);
 		Assert.Empty (Engine.Errors);
 	}
 

@@ -88,7 +88,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void TheJoystickUnderTouchInputSteersByDragInTheTopBand ()
+	public void TheJoystickUnderTouchInputSteersByDragInTheTopBandOnly ()
 	{
 		// PlayerInput enables the joystick with the Touch input; touches in the top band are left to it.
 		Play play = Started ();
@@ -96,6 +96,10 @@ public class PlayTests
 		Assert.Equal (90, Heading, tolerance: 1);
 		play.Do ("drag 200 1200", "wait 1");
 		Assert.Equal (180, Heading, tolerance: 1);
+		// A press begun below the band steers toward the pressed point however it moves: the plane
+		// turns back right, where the joystick's drag to the left would keep it heading left.
+		play.Do ("touch 600 640", "drag 500 640", "wait 1");
+		Assert.InRange (Mathf.DeltaAngle (0, Heading), -60, 60);
 		Assert.Empty (Engine.Errors);
 	}
 
@@ -142,7 +146,7 @@ public class PlayTests
 	{
 		Play play = new Play ();
 		PowerUpManager.instance.firstSpawnDelay = 0;
-		play.StartGame ();
+		Assert.Contains ("nearest power-up on the screen at (", play.StartGame ());
 		Put (PowerUpManager.instance.PowerUps [0].transform, Plane.transform.position, 0, 1);
 		Assert.Contains ("shield\n", play.Do ("wait 0.1"));
 		Missile first = NextMissile (play);
@@ -154,7 +158,7 @@ public class PlayTests
 		Assert.DoesNotContain ("  hit\n", play.Screen);
 		Assert.Contains ("state Running", play.Screen);
 		Put (NextMissile (play), Plane.transform.position, 0, 2);
-		Assert.Contains ("  hit\n", play.Do ("wait 0.1"));
+		Assert.Contains ("  hit  no trail\n", play.Do ("wait 0.1"));
 		Assert.Equal (GameState.States.Ended, State.State);
 		Assert.Contains ("[Game over]", play.Do ("wait 1"));
 		Assert.Contains ("score: " + State.Score, play.Screen);

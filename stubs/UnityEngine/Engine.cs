@@ -124,10 +124,9 @@ namespace UnityEngine
 			}
 			Broadcast ("Update");
 			foreach (Invocation invocation in invocations.Where (i => i.time <= Time.time).OrderBy (i => i.time).ToArray ()) {
+				// An inactive object's Invoke still comes due; only a destroyed one's is dropped, in Destroy.
 				invocations.Remove (invocation);
-				if (invocation.target.isActiveAndEnabled) {
-					Send (invocation.target, invocation.method, null);
-				}
+				Send (invocation.target, invocation.method, null);
 			}
 			foreach (Coroutine coroutine in coroutines.ToArray ()) {
 				if (coroutine.owner.isActiveAndEnabled && coroutine.Ready ()) {

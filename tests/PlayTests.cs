@@ -125,6 +125,41 @@ public class PlayTests
 		Assert.Empty (Engine.Errors);
 	}
 
+	/// <summary>A pool of copies of the scene's missile, named for the wave pattern that takes it.</summary>
+	static ObjectPool Named (ObjectPool pool, string name)
+	{
+		GameObject prefab = Object.Instantiate (pool.prefab);
+		prefab.name = name;
+		ObjectPool named = new GameObject (name + " pool").AddComponent<ObjectPool> ();
+		named.prefab = prefab;
+		return named;
+	}
+
+	[Fact]
+	public void EverySixWavePatternsRunInALongGameAndSpawnTheirMissiles ()
+	{
+		Play play = new Play ();
+		MissileSpawner[] spawners = MissilesManager.instance.spawners;
+		SingleSpawner single = (SingleSpawner)spawners [0];
+		MissileMultiSpawner multi = (MissileMultiSpawner)spawners [1];
+		MissileSingleSpawner several = (MissileSingleSpawner)spawners [2];
+		MissileLineSpawner line = (MissileLineSpawner)spawners [3];
+		MissileRoundSpawner round = (MissileRoundSpawner)spawners [4];
+		MissileSwarmSpawner swarm = (MissileSwarmSpawner)spawners [5];
+		ObjectPool[] pools = {
+			single.missilePools [0] = Named (single.missilePools [0], "single"), multi.missilesPool = Named (multi.missilesPool, "multi"),
+			several.missilePool = Named (several.missilePool, "several"), line.missilesPool = Named (line.missilesPool, "line"),
+			round.missilesPool = Named (round.missilesPool, "round"), swarm.missilePool = Named (swarm.missilePool, "swarm")
+		};
+		play.StartGame ();
+		Plane.GetComponent<CircleCollider2D> ().enabled = false;
+		for (int i = 0; i < 60 && pools.Any (p => p.transform.childCount == 0); i++) {
+			play.Do ("wait 10");
+		}
+		Assert.All (pools, p => Assert.True (p.transform.childCount > 0, p.name + " spawned no missile"));
+		Assert.Empty (Engine.Errors);
+	}
+
 	[Fact]
 	public void ACollectedStarGivesTenPoints ()
 	{

@@ -10,7 +10,6 @@ public class SoundController : MonoBehaviour
 
 	public AudioSource effectsSource;
 	public AudioClip shieldClip;
-	public AudioClip starClip;
 
 	private AudioSource engine;
 
@@ -59,14 +58,14 @@ public class SoundController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Tags other than "Shield" and "Star" have no sound.
+	/// Tags other than "Shield" have no sound.
 	/// </summary>
 	public void PlayPowerUpCollected (string tag)
 	{
 		if (!Settings.instance.SoundEnabled) {
 			return;
 		}
-		AudioClip clip = tag == "Shield" ? shieldClip : tag == "Star" ? starClip : null;
+		AudioClip clip = tag == "Shield" ? shieldClip : null;
 		if (clip != null) {
 			effectsSource.PlayOneShot (clip);
 		}

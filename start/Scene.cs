@@ -114,7 +114,6 @@ public static class Scene
 		SoundController sound = Add<SoundController> ("Sound", managers.transform);
 		sound.effectsSource = sound.gameObject.AddComponent<AudioSource> ();
 		sound.shieldClip = new AudioClip ("shield");
-		sound.starClip = new AudioClip ("star");
 		GameState gameState = Add<GameState> ("Game state", managers.transform);
 		GameController gameController = Add<GameController> ("Game controller", managers.transform);
 		Add<ReportManager> ("Report", managers.transform);

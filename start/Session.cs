@@ -87,7 +87,7 @@ public class Session
 				screen.AppendFormat (CultureInfo.InvariantCulture, "nearest {0} on the screen at ({1:F0}, {2:F0})\n", kind, point.x, point.y);
 			}
 		}
-		AudioSource engine = Engine.FindAll<AudioSource> (false).FirstOrDefault (a => a.isPlaying && a.loop);
+		AudioSource engine = Engine.FindAll<AudioSource> ().FirstOrDefault (a => a.isPlaying && a.loop);
 		if (engine != null) {
 			screen.AppendLine ("sound playing: " + engine.clip.name);
 		}
@@ -109,7 +109,7 @@ public class Session
 	/// <summary>The shown objects that the named pools handed out.</summary>
 	static IEnumerable<GameObject> Pooled (params string[] pools)
 	{
-		return Engine.FindAll<GameObject> (false).Where (o => pools.Contains (o.name) && o.transform.parent != null
+		return Engine.FindAll<GameObject> ().Where (o => pools.Contains (o.name) && o.transform.parent != null
 			&& o.transform.parent.GetComponent<ObjectPool> () != null);
 	}
 

@@ -93,16 +93,6 @@ namespace SimpleJSON
             return !(a == b);
         }
 
-        public override bool Equals(object other)
-        {
-            return other is JSONNode node ? this == node : other == null && IsNull(this);
-        }
-
-        public override int GetHashCode()
-        {
-            return value == null ? 0 : value.ToJsonString().GetHashCode();
-        }
-
         public override string ToString()
         {
             return value == null ? "null" : value.ToJsonString();

@@ -11,7 +11,7 @@ public class PlayTests
 	internal static Vector3 Cam => CameraController.instance.transform.position;
 
 	internal static List<GameObject> Shown (params string[] names) =>
-		Engine.FindAll<GameObject> (false).Where (o => names.Contains (o.name) && o.transform.parent != null).ToList ();
+		Engine.FindAll<GameObject> ().Where (o => names.Contains (o.name) && o.transform.parent != null).ToList ();
 
 	/// <summary>A running game, with missile waves only when asked.</summary>
 	internal static Play Started (bool missiles = false)

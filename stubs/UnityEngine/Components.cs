@@ -193,17 +193,17 @@ namespace UnityEngine
 		public AudioClip (string name) { this.name = name; }
 	}
 
-	/// <summary>Nothing is heard: a sound played unmuted is reported for the start to print.</summary>
+	/// <summary>Nothing is heard: a sound played is reported for the start to print.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop, mute;
+		public bool loop;
 		public bool isPlaying;
 
 		public void Play ()
 		{
 			isPlaying = true;
-			if (clip != null && !mute) {
+			if (clip != null) {
 				Engine.Report ("sound: " + clip.name);
 			}
 		}
@@ -212,9 +212,7 @@ namespace UnityEngine
 
 		public void PlayOneShot (AudioClip clip)
 		{
-			if (!mute) {
-				Engine.Report ("sound: " + clip.name);
-			}
+			Engine.Report ("sound: " + clip.name);
 		}
 	}
 

@@ -85,10 +85,11 @@ namespace UnityEngine
 		public static void PressKey (KeyCode key) { Input.Press (key); }
 		public static void Quit () { PlayerPrefs.Save (); }
 
-		public static List<T> FindAll<T> (bool includeInactive)
+		/// <summary>The active objects and components of type T.</summary>
+		public static List<T> FindAll<T> ()
 		{
 			IEnumerable<Object> all = objects.Cast<Object> ().Concat (components);
-			return all.Where (o => !o.destroyed && (includeInactive || Owner (o).activeInHierarchy)).OfType<T> ().ToList ();
+			return all.Where (o => !o.destroyed && Owner (o).activeInHierarchy).OfType<T> ().ToList ();
 		}
 
 		private static GameObject Owner (Object o) { return o as GameObject ?? ((Component)o).owner; }
@@ -299,8 +300,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Copies a GameObject with its children and components. Scripts get their public and [SerializeField]
-		/// fields, engine components all of theirs; references inside the copied hierarchy point at the copies.
+		/// Copies a GameObject with its children and components. Scripts get their public fields, engine
+		/// components all of theirs; references inside the copied hierarchy point at the copies.
 		/// </summary>
 		internal static T Instantiate<T> (T original) where T : Object
 		{
@@ -339,7 +340,7 @@ namespace UnityEngine
 			for (Type type = source.GetType (); type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component); type = type.BaseType) {
 				bool engineType = type.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo field in type.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (field.IsInitOnly || !(engineType || field.IsPublic || field.IsDefined (typeof(SerializeField)))) {
+					if (field.IsInitOnly || !(engineType || field.IsPublic)) {
 						continue;
 					}
 					field.SetValue (copy, Remap (field.GetValue (source), copies));
@@ -371,7 +372,7 @@ namespace UnityEngine
 
 		internal static void CancelInvoke (MonoBehaviour target, string method)
 		{
-			invocations.RemoveAll (i => i.target == target && (method == null || i.method == method));
+			invocations.RemoveAll (i => i.target == target && i.method == method);
 		}
 
 		/// <summary>Runs the routine up to its first yield at once, as the engine does.</summary>

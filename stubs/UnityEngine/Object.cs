@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static void Destroy (Object obj) { Engine.Destroy (obj); }
 		public static void DontDestroyOnLoad (Object obj) { }
 		public static T Instantiate<T> (T original) where T : Object { return Engine.Instantiate (original); }
-		public override string ToString () { return name; }
 	}
 
 	public class GameObject : Object
@@ -70,11 +69,9 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public bool CompareTag (string tag) { return owner.CompareTag (tag); }
 		public T GetComponent<T> () { return owner.GetComponent<T> (); }
 		public T[] GetComponentsInChildren<T> () { return owner.GetComponentsInChildren<T> (); }
-		public void SendMessage (string methodName, object value = null) { owner.SendMessage (methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -89,7 +86,6 @@ namespace UnityEngine
 		internal bool awoken, started, enableSent;
 
 		public void Invoke (string methodName, float time) { Engine.AddInvoke (this, methodName, time); }
-		public void CancelInvoke () { Engine.CancelInvoke (this, null); }
 		public void CancelInvoke (string methodName) { Engine.CancelInvoke (this, methodName); }
 
 		public Coroutine StartCoroutine (string methodName)
@@ -98,7 +94,6 @@ namespace UnityEngine
 			return Engine.StartCoroutine (this, (IEnumerator)method.Invoke (this, null), methodName);
 		}
 
-		public Coroutine StartCoroutine (IEnumerator routine) { return Engine.StartCoroutine (this, routine, null); }
 		public void StopCoroutine (string methodName) { Engine.StopCoroutines (this, methodName); }
 	}
 
@@ -148,9 +143,6 @@ namespace UnityEngine
 
 	[AttributeUsage (AttributeTargets.Field)]
 	public class HideInInspector : Attribute { }
-
-	[AttributeUsage (AttributeTargets.Field)]
-	public class SerializeField : Attribute { }
 
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute

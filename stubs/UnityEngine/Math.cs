@@ -11,13 +11,9 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2 (0, 0); } }
 		public static Vector2 up { get { return new Vector2 (0, 1); } }
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y); } }
-		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public static float Distance (Vector2 a, Vector2 b) { return (a - b).magnitude; }
-		public static Vector2 operator + (Vector2 a, Vector2 b) { return new Vector2 (a.x + b.x, a.y + b.y); }
 		public static Vector2 operator - (Vector2 a, Vector2 b) { return new Vector2 (a.x - b.x, a.y - b.y); }
-		public static Vector2 operator - (Vector2 a) { return new Vector2 (-a.x, -a.y); }
 		public static Vector2 operator * (Vector2 a, float d) { return new Vector2 (a.x * d, a.y * d); }
-		public static Vector2 operator * (float d, Vector2 a) { return a * d; }
 		public static Vector2 operator / (Vector2 a, float d) { return new Vector2 (a.x / d, a.y / d); }
 		public static implicit operator Vector3 (Vector2 v) { return new Vector3 (v.x, v.y, 0); }
 		public static implicit operator Vector2 (Vector3 v) { return new Vector2 (v.x, v.y); }
@@ -37,9 +33,7 @@ namespace UnityEngine
 		public static Vector3 Lerp (Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01 (t); }
 		public static Vector3 operator + (Vector3 a, Vector3 b) { return new Vector3 (a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator - (Vector3 a, Vector3 b) { return new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator - (Vector3 a) { return new Vector3 (-a.x, -a.y, -a.z); }
 		public static Vector3 operator * (Vector3 a, float d) { return new Vector3 (a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator * (float d, Vector3 a) { return a * d; }
 		public static Vector3 operator / (Vector3 a, float d) { return new Vector3 (a.x / d, a.y / d, a.z / d); }
 		public override string ToString () { return string.Format ("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
@@ -49,7 +43,6 @@ namespace UnityEngine
 	{
 		public Vector3 eulerAngles;
 		public static Quaternion Euler (Vector3 euler) { return new Quaternion { eulerAngles = euler }; }
-		public static Quaternion Euler (float x, float y, float z) { return Euler (new Vector3 (x, y, z)); }
 	}
 
 	public struct Color
@@ -74,11 +67,8 @@ namespace UnityEngine
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
 		public static float Abs (float v) { return Math.Abs (v); }
-		public static int Abs (int v) { return Math.Abs (v); }
-		public static float Min (float a, float b) { return Math.Min (a, b); }
 		public static int Min (int a, int b) { return Math.Min (a, b); }
 		public static float Max (float a, float b) { return Math.Max (a, b); }
-		public static int Max (int a, int b) { return Math.Max (a, b); }
 		public static float Clamp (float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static int Clamp (int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01 (float v) { return Clamp (v, 0, 1); }

@@ -78,8 +78,8 @@ public class Session
 			plane.name, plane.transform.position.x, plane.transform.position.y, Mathf.Repeat (plane.transform.eulerAngles.z + 90, 360),
 			plane.shield.activeSelf ? "  shield" : "", plane.Active ? "" : "  hit", plane.GetComponent<PlayerTrail> ().trailLeft.isPlaying ? "" : "  no trail");
 		screen.AppendFormat ("missiles {0}  stars {1}  power-ups {2}  indicators {3}  clouds {4}\n",
-			Count ("missile") + Count ("fast missile"), Count ("star"), Count ("shield"),
-			Count ("star indicator") + Count ("power-up indicator") + Count ("missile indicator"), Count ("cloud") + Count ("big cloud"));
+			Count ("missile", "fast missile"), Count ("star"), Count ("shield"),
+			Count ("star indicator", "power-up indicator", "missile indicator"), Count ("cloud", "big cloud"));
 		foreach ((string kind, string[] pools) in new[] { ("star", new[] { "star" }), ("missile", new[] { "missile", "fast missile" }), ("power-up", new[] { "shield" }) }) {
 			GameObject nearest = Pooled (pools).OrderBy (o => Vector3.Distance (o.transform.position, plane.transform.position)).FirstOrDefault ();
 			if (nearest != null) {
@@ -101,9 +101,9 @@ public class Session
 		return screen.ToString ();
 	}
 
-	static int Count (string pool)
+	static int Count (params string[] pools)
 	{
-		return Pooled (pool).Count ();
+		return Pooled (pools).Count ();
 	}
 
 	/// <summary>The shown objects that the named pools handed out.</summary>

@@ -29,7 +29,7 @@ public class AdsManager : MonoBehaviour
         }
         else if(instance!=this)
         {
-            instance = this;
+            Destroy(gameObject);
         }
     }
 

@@ -68,11 +68,13 @@ public class GameUI : GameMenu {
 
 	private void OnEnable() {
 		GameState.ChangedListeners += UpdateUI;
-		GameState.StateChangedListeners += OnStateChanged;
 	}
 
 	private void OnDisable() {
 		GameState.ChangedListeners -= UpdateUI;
+	}
+
+	private void OnDestroy() {
 		GameState.StateChangedListeners -= OnStateChanged;
 	}
 

@@ -60,7 +60,7 @@ public class MissileRoundSpawner : MissileSpawner
 			// 45, 90, 135, 180.
 			spawnAngle = spawnAngleRange.min + (spawnAngleRange.max - spawnAngleRange.min) * spawnedMissiles / (numMissiles - 1);
 			if (direction) {
-				spawnAngle = spawnAngleRange.max - spawnAngle;
+				spawnAngle = spawnAngleRange.min + spawnAngleRange.max - spawnAngle;
 			}
 		} else {
 			// A single missile takes the middle of the range, which also avoids dividing by zero.

@@ -21,7 +21,7 @@ public class MissileSwarmSpawner : MissileSingleSpawner
 
 	protected override Missile SpawnMissile (float spawnAngle, MissilesManager manager, Transform playerTransform)
 	{
-		Vector3 spawnPosition = SpawnUtils.RandomizePosition (playerTransform.position, manager.spawnDistance, spawnAngle);
+		Vector3 spawnPosition = SpawnUtils.RandomizePosition (playerTransform.position, manager.spawnDistance + spawnDistanceOffset, spawnAngle);
 
 		int swarmMissiles = (int)swarmMissilesToSpawn.Value (numSpawns - activeAtMissiles.min);
 		// The fan spans 180 degrees. A swarm count of 1 divides by zero here, so the count should

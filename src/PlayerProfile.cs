@@ -34,6 +34,7 @@ public class PlayerProfile : MonoBehaviour
 			DontDestroyOnLoad (gameObject);
 		} else if (instance != this) {
 			Destroy (gameObject);
+			return;
 		}
 
 		if (PlayerPrefs.HasKey (PROFILE)) {
@@ -84,6 +85,9 @@ public class PlayerProfile : MonoBehaviour
 		if (!PlayerPrefs.HasKey (SCORE_UPLOADED) || PlayerPrefs.GetInt (SCORE_UPLOADED) == 0) {
 			SocialController.instance.SubmitScore (leaderboardScore, delegate(bool result) {
 				Debug.Log ("Score Reported: " + result);
+				if (result) {
+					PlayerPrefs.SetInt (SCORE_UPLOADED, 1);
+				}
 			});
 		}
 	}
@@ -156,6 +160,8 @@ public class PlayerProfile : MonoBehaviour
 		return false;
 	}
 
+	// One save thread at a time, so the last to set profileToSave has read the newest values.
+	[System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 	void Save ()
 	{
 		// Starts from an empty object; SimpleJSON creates keys and array slots as they are
@@ -180,10 +186,11 @@ public class PlayerProfile : MonoBehaviour
 	/// </summary>
 	void FixedUpdate ()
 	{
-		if (profileToSave != null) {
-			PlayerPrefs.SetString (PROFILE, profileToSave);
+		// Taken and cleared at once, so a profile that a save thread sets meanwhile waits for the next step.
+		string profile = System.Threading.Interlocked.Exchange (ref profileToSave, null);
+		if (profile != null) {
+			PlayerPrefs.SetString (PROFILE, profile);
 			PlayerPrefs.Save ();
-			profileToSave = null;
 		}
 	}
 

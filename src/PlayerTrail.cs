@@ -105,29 +105,29 @@ public class PlayerTrail : MonoBehaviour
         {
             minValue = v3;
             maxValue = v4;
-            minRef = 0.6f;
+            minRef = 0.7f;
             maxRef = 0.9f;
         }
         else if (tilt > 0.5f)
         {
             minValue = v2;
             maxValue = v3;
-            minRef = 0.4f;
-            maxRef = 0.5f;
+            minRef = 0.5f;
+            maxRef = 0.7f;
         }
         else if (tilt > 0.3f)
         {
             minValue = v1;
             maxValue = v2;
-            minRef = 0.2f;
-            maxRef = 0.4f;
+            minRef = 0.3f;
+            maxRef = 0.5f;
         }
         else if (tilt > 0.1f)
         {
             minValue = v0;
             maxValue = v1;
-            minRef = 0f;
-            maxRef = 0.2f;
+            minRef = 0.1f;
+            maxRef = 0.3f;
         }
         else
         {
@@ -139,8 +139,8 @@ public class PlayerTrail : MonoBehaviour
         float invDif = 1f/(maxRef - minRef);
         float yintercept = -invDif*minRef;
 
-        // Linear in tilt between the band's reference points, e.g. tilt 0.15 in 0..0.2 gives v0 +
-        // 0.75·(v1 − v0).
+        // Linear in tilt between the band's reference points, e.g. tilt 0.15 in 0.1..0.3 gives v0 +
+        // 0.25·(v1 − v0).
         return dist*(invDif*tilt + yintercept) + minV; 
     }
 

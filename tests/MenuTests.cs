@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -213,6 +214,10 @@ public class MenuTests
 			Assert.Equal (GameState.States.Running, GameState.instance.State);
 			Assert.Equal (0, GameState.instance.CurrentTime);
 		}
+		// The HUD hears each change of state once, and no more once it is gone.
+		Func<int> hudHandlers = () => ((Delegate)typeof(GameState).GetField ("StateChangedListeners", BindingFlags.Static | BindingFlags.NonPublic)
+			.GetValue (null)).GetInvocationList ().Count (d => d.Target is GameUI);
+		Assert.Equal (1, hudHandlers ());
 		// The back key pauses a running game, and the options open over the pause menu.
 		play.Do ("back", "wait 0.5", "click options", "wait 0.5");
 		Assert.Contains ("[Options]", play.Screen);
@@ -224,6 +229,8 @@ public class MenuTests
 		Assert.Contains ("[Main menu]", play.Screen);
 		Assert.DoesNotContain ("[Pause]", play.Screen);
 		Assert.Empty (Engine.Errors);
+		UnityEngine.Object.Destroy (Scene.Menus.OfType<GameUI> ().Single ().gameObject);
+		Assert.Equal (0, hudHandlers ());
 	}
 
 	[Fact]

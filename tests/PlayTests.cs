@@ -161,6 +161,34 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void TheRoundWaveSweepsItsWholeAngleRangeFromEitherEnd ()
+	{
+		Play play = new Play ();
+		MissilesManager manager = MissilesManager.instance;
+		MissileRoundSpawner round = (MissileRoundSpawner)manager.spawners [4];
+		round.activeAtMissiles = new IntRange (0, -1);
+		round.repeatable = true;
+		manager.spawners = new MissileSpawner[] { round };
+		manager.broadSpawnAngle = new FloatRange (30, 150);
+		manager.spawnTimeRange = new FloatRange (1, 1);
+		play.StartGame ();
+		Plane.GetComponent<CircleCollider2D> ().enabled = false;
+		// A new missile heads straight at the point it was spawned around: its spawn angle is its heading turned back.
+		List<int> angles = new List<int> ();
+		for (int seen = State.NumMissiles; angles.Count < 30; play.Do ("wait 0.0167")) {
+			for (; seen < State.NumMissiles; seen++) {
+				Missile missile = manager.Missiles [manager.Missiles.Count - State.NumMissiles + seen];
+				angles.Add (Mathf.RoundToInt (Mathf.Repeat (missile.transform.eulerAngles.z - 90, 360)));
+			}
+		}
+		Assert.All (angles, a => Assert.Contains (a, new[] { 30, 60, 90, 120, 150 }));
+		List<int> steps = angles.Skip (1).Select ((a, i) => a - angles [i]).ToList ();
+		Assert.Contains (30, steps);
+		Assert.Contains (-30, steps);
+		Assert.Empty (Engine.Errors);
+	}
+
+	[Fact]
 	public void ACollectedStarGivesTenPoints ()
 	{
 		Play play = Started ();

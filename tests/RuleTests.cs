@@ -181,6 +181,14 @@ public class RuleTests
 	{
 		Play play = PlayTests.Started ();
 		PlayerTrail trail = GameController.instance.player.GetComponent<PlayerTrail> ();
+		// Closing on its target the plane tilts less, and the trails' height runs linearly from 2 below the plane
+		// at tilt 0.1 through the adjustments, 1.8 to 1.2, at tilts 0.3, 0.5, 0.7 and 0.9.
+		foreach (float tilt in new[] { 0.2f, 0.45f, 0.6f, 0.8f }) {
+			PlayTests.Plane.TargetAngle = PlayTests.Heading * Mathf.Deg2Rad + tilt * PlayTests.Plane.turnSpeed * Engine.FrameTime;
+			play.Do ("wait 0.0167");
+			Assert.Equal (tilt - 2.1f, trail.trailLeft.transform.localPosition.y, 0.01f);
+			Assert.Equal (tilt - 2.1f, trail.trailRight.transform.localPosition.y, 0.01f);
+		}
 		play.Do ("touch 100 700", "wait 0.2");
 		Assert.Equal (new Vector3 (-1, -1.2f, 0), trail.trailLeft.transform.localPosition);
 		Assert.Equal (new Vector3 (1, -1.2f, 0), trail.trailRight.transform.localPosition);

@@ -291,10 +291,10 @@ namespace UnityEngine
 			foreach (Transform child in gameObject.transform.children.ToArray ()) {
 				Destroy (child.gameObject);
 			}
+			gameObject.transform.parent = null;
 			foreach (Component component in gameObject.components.ToArray ()) {
 				Destroy (component);
 			}
-			gameObject.transform.parent = null;
 			gameObject.destroyed = true;
 			objects.Remove (gameObject);
 		}

@@ -21,6 +21,6 @@ namespace Com.Google.Android.Gms.Common.Api
 		/// Called when a result is available.
 		/// Param result The result from running the API. You should check the    <code>Status</code> to ensure that the method succeeded.
 		/// </summary>
-		void onResult(R arg_Result_1);
+		void onResult(R result);
 	}
 }

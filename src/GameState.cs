@@ -65,7 +65,7 @@ public class GameState : MonoBehaviour
         startTime = Time.time;
         // Counters reset before notification so listeners see zeros, then the timer starts and
         // state becomes Running.
-        DispatchChangeEnvet();
+        DispatchChangeEvent();
         StartCoroutine("CheckCurrentTime");
         ChangeState(States.Running);
     }
@@ -105,20 +105,20 @@ public class GameState : MonoBehaviour
     public void StarCollected()
     {
         starsCollected++;
-        DispatchChangeEnvet();
+        DispatchChangeEvent();
     }
 
     public void MissileSpawned()
     {
         numMissiles++;
         activeMissiles++;
-        DispatchChangeEnvet();
+        DispatchChangeEvent();
     }
 
     public void MissilesVollySpawned()
     {
         numSpawns++;
-        DispatchChangeEnvet();
+        DispatchChangeEvent();
     }
 
     internal void MissileDestroyed()
@@ -146,7 +146,7 @@ public class GameState : MonoBehaviour
         if (currentTime != cTime)
         {
             currentTime = (int)cTime;
-            DispatchChangeEnvet();
+            DispatchChangeEvent();
         }
     }
 
@@ -165,7 +165,7 @@ public class GameState : MonoBehaviour
         }
     }
 
-    private void DispatchChangeEnvet()
+    private void DispatchChangeEvent()
     {
         if (ChangedListeners == null)
         {

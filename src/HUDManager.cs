@@ -138,10 +138,8 @@ public class HUDManager : MonoBehaviour
 			position.x = direction.x * position.y / direction.y;
 		}
 
-		float z = 0f;
-
 		indicator.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, rotation));
-		indicator.transform.position = new Vector3 (hudCamera.transform.position.x + position.x, hudCamera.transform.position.y + position.y, hudCamera.transform.position.z + z);
+		indicator.transform.position = new Vector3 (hudCamera.transform.position.x + position.x, hudCamera.transform.position.y + position.y, hudCamera.transform.position.z);
 		indicator.SetActive (true);
 		indicators.Add (indicator);
 	}

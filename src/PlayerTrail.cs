@@ -134,14 +134,13 @@ public class PlayerTrail : MonoBehaviour
             return v0;
         }
 
-        float minV = minValue;
         float dist = maxValue - minValue;
         float invDif = 1f/(maxRef - minRef);
         float yintercept = -invDif*minRef;
 
         // Linear in tilt between the band's reference points, e.g. tilt 0.15 in 0.1..0.3 gives v0 +
         // 0.25·(v1 − v0).
-        return dist*(invDif*tilt + yintercept) + minV; 
+        return dist*(invDif*tilt + yintercept) + minValue; 
     }
 
     public void Stop()

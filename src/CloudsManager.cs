@@ -16,7 +16,7 @@ public class CloudsManager : MonoBehaviour
     public float quadrantSize = 80f;
     public float spread = 0.2f;
     public float cloudsRotation = 30f;
-    private CloudsManager.Quadrant[] quadrants;
+    private Quadrant[] quadrants;
     private int additionalQuadrants = 1;
 
     void Awake()

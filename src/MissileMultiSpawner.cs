@@ -14,11 +14,7 @@ public class MissileMultiSpawner : MissileSpawner
 	private Transform playerTransform;
 	private int spawnedMissiles;
 
-	/// <summary>
-	/// The numMissiles parameter hides the field; the loop uses the serialized field, not this
-	/// argument.
-	/// </summary>
-	internal override void Spawn (int numMissiles, MissilesManager manager, Transform playerTransform)
+	internal override void Spawn (int numSpawns, MissilesManager manager, Transform playerTransform)
 	{
 		this.manager = manager;
 		this.playerTransform = playerTransform;
